@@ -1,11 +1,15 @@
-// A small working replacement of the iTween plug-in, not iTween itself: each tween applies its end value
-// at once, then sends its callbacks by name, as Unity's SendMessage does.
+// A small working replacement of the iTween plug-in, not iTween itself: each tween is a component on its
+// target that, on the next frame, applies the end value at once, then sends its callbacks by name, as
+// Unity's SendMessage does.
 using System;
 using System.Collections;
 using UnityEngine;
 
-public class iTween
+public class iTween : MonoBehaviour
 {
+	string m_type;
+	Hashtable m_args;
+
 	public static Hashtable Hash(params object[] args)
 	{
 		var hash = new Hashtable();
@@ -13,27 +17,29 @@ public class iTween
 		return hash;
 	}
 
-	public static void MoveTo(GameObject target, Hashtable args)
+	public static void MoveTo(GameObject target, Hashtable args) { launch(target, "move", args); }
+	public static void ScaleTo(GameObject target, Hashtable args) { launch(target, "scale", args); }
+	public static void ValueTo(GameObject target, Hashtable args) { launch(target, "value", args); }
+
+	static void launch(GameObject target, string type, Hashtable args)
 	{
-		if (args["islocal"] is bool local && local) target.transform.localPosition = (Vector3)args["position"];
-		else target.transform.position = (Vector3)args["position"];
-		send(target, args, "oncomplete", null);
+		var tween = target.AddComponent<iTween>();
+		tween.m_type = type;
+		tween.m_args = args;
 	}
 
-	public static void ScaleTo(GameObject target, Hashtable args)
+	void Update()
 	{
-		target.transform.localScale = (Vector3)args["scale"];
-		send(target, args, "oncomplete", null);
+		if (m_type == "move" && m_args["islocal"] is bool local && local) transform.localPosition = (Vector3)m_args["position"];
+		else if (m_type == "move") transform.position = (Vector3)m_args["position"];
+		else if (m_type == "scale") transform.localScale = (Vector3)m_args["scale"];
+		else send("onupdate", Convert.ToSingle(m_args["to"]));
+		send("oncomplete", null);
+		Destroy(this);
 	}
 
-	public static void ValueTo(GameObject target, Hashtable args)
+	void send(string callback, object value)
 	{
-		send(target, args, "onupdate", Convert.ToSingle(args["to"]));
-		send(target, args, "oncomplete", null);
-	}
-
-	static void send(GameObject target, Hashtable args, string callback, object value)
-	{
-		if (args[callback] is string method) ((args[callback + "target"] as GameObject) ?? target).SendMessage(method, value);
+		if (m_args[callback] is string method) ((m_args[callback + "target"] as GameObject) ?? gameObject).SendMessage(method, value);
 	}
 }
