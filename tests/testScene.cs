@@ -23,4 +23,31 @@ public abstract class testScene
 	protected static T get<T>(string path) { return find(path).GetComponent<T>(); }
 	protected static string text(string path) { return get<Text>(path).text; }
 	protected static bool interactable(string path) { return get<Button>(path).interactable; }
+	protected static bool active(string path) { return find(path).activeInHierarchy; }
+
+	// a new team on the team screen, named; returns its path
+	protected static string addTeam(string name)
+	{
+		run("click team/teamList/addTeamButton/button");
+		string path = "team/teamList/" + (find("team/teamList").transform.childCount - 2);
+		run("type " + path + "/InputField " + name);
+		return path;
+	}
+
+	protected static void takePhoto(string picPath)
+	{
+		run("click " + picPath);
+		run("click team/photoOption/btn_startCam");
+		run("click team/photoOption/takePhoto");
+	}
+
+	protected static string printed(params string[] commands)
+	{
+		TextWriter console = Console.Out;
+		StringWriter captured = new StringWriter();
+		Console.SetOut(captured);
+		foreach (string c in commands) run(c);
+		Console.SetOut(console);
+		return captured.ToString();
+	}
 }
