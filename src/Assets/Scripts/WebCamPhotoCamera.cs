@@ -63,11 +63,13 @@ public class WebCamPhotoCamera : MonoBehaviour {
 		playerPic.name = playerName.ToString();
 
 		Sprite playerPhoto = Sprite.Create(photo, rec, new Vector2(0,0));
-		m_teamCanvasOrganizer.selectedPhoto(playerPhoto, playerName);
-
+		if (m_teamCanvasOrganizer.teamToEdit.GetComponent<teamHandler>().targetPic == null)
+		{
 		bbteam tempTeam = (bbteam)bbTeamManager.instance.getTeamByGuid(m_teamCanvasOrganizer.teamToEdit.gameObject.name);
 		tempTeam.addPlayer(playerName);
 		bbTeamManager.instance.addTeam(tempTeam);
+		}
+		m_teamCanvasOrganizer.selectedPhoto(playerPhoto, playerName);
 
 		StartCoroutine("waitForCamera");
 	}

@@ -43,7 +43,7 @@ public class teamHandler : MonoBehaviour {
 			{
 				string currentName = players[i].ToString();
 
-				b_pic1234[i].transform.GetChild(0).GetComponent<Image>().sprite = m_FM.spriteFromFile(Application.persistentDataPath + "/currentPlayers/" + currentName + ".png");
+				b_pic1234[i].transform.GetChild(0).GetComponent<Image>().sprite = m_FM.getImageForPlayer(currentName);
 				b_pic1234[i].name = currentName;
 				b_pic1234[i].SetActive(true);
 				b_removeTeam.SetActive(false);
@@ -161,6 +161,7 @@ public class teamHandler : MonoBehaviour {
 
 			// 4. add team back to team manager
 			bbTeamManager.instance.addTeam(tmpTeam);
+			targetPic.name = pName;
 		}
 		
 
