@@ -8,6 +8,7 @@ public GameObject playerPicPrefab;
 
     void OnEnable()
     {
+	destroyPictures ();
 	loadPictures();	
     }
 
