@@ -192,7 +192,7 @@ public static class sceneBuilder
 		nav.m_buttonRemind = inactive(button("buttonRemind", bar, nav, "remindPlayers").gameObject);
 		nav.m_buttonAccept = inactive(make("buttonAccept", bar));
 		GameObject accept = make("accept", nav.m_buttonAccept);
-		accept.AddComponent<Button>();
+		accept.AddComponent<Button>().interactable = false;
 		accept.AddComponent<Animation>();
 		accept.AddComponent<BoxCollider>();
 		gh.acceptButton = accept;
