@@ -65,9 +65,9 @@ public class WebCamPhotoCamera : MonoBehaviour {
 		Sprite playerPhoto = Sprite.Create(photo, rec, new Vector2(0,0));
 		if (m_teamCanvasOrganizer.teamToEdit.GetComponent<teamHandler>().targetPic == null)
 		{
-		bbteam tempTeam = (bbteam)bbTeamManager.instance.getTeamByGuid(m_teamCanvasOrganizer.teamToEdit.gameObject.name);
-		tempTeam.addPlayer(playerName);
-		bbTeamManager.instance.addTeam(tempTeam);
+			bbteam tempTeam = (bbteam)bbTeamManager.instance.getTeamByGuid(m_teamCanvasOrganizer.teamToEdit.gameObject.name);
+			tempTeam.addPlayer(playerName);
+			bbTeamManager.instance.addTeam(tempTeam);
 		}
 		m_teamCanvasOrganizer.selectedPhoto(playerPhoto, playerName);
 
