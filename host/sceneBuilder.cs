@@ -37,9 +37,9 @@ public static class sceneBuilder
 		return t;
 	}
 
-	static Image image(string name, GameObject parent, float x = 0f, float y = 0f)
+	static Image image(string name, GameObject parent)
 	{
-		Image i = make(name, parent, x, y).AddComponent<Image>();
+		Image i = make(name, parent).AddComponent<Image>();
 		i.sprite = m_blankSprite;
 		return i;
 	}

@@ -146,7 +146,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return m_children[index]; }
 		public Transform FindChild(string name) { return m_children.FirstOrDefault(c => c.name == name); }
-		public Transform Find(string name) { return FindChild(name); }
 		public void SetAsFirstSibling() { m_parent.m_children.Remove(this); m_parent.m_children.Insert(0, this); }
 		public void SetAsLastSibling() { m_parent.m_children.Remove(this); m_parent.m_children.Add(this); }
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
