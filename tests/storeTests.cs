@@ -65,8 +65,10 @@ public class storeTests : testScene
 	public void playerImagesAreSavedFoundMarkedDeletedAndListed()
 	{
 		bbFileManager files = get<bbFileManager>("scripts");
+		long before = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 		string name = files.saveImage(new Texture2D(8, 6, TextureFormat.RGBA32, false));
-		Assert.InRange(long.Parse(name), DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 5, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+		// the time stamp is rounded to the nearest second
+		Assert.InRange(long.Parse(name), before, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1);
 		Assert.Equal(new[] { name + ".png" }, files.getPlayerImageNames());
 		Assert.Equal(8, files.getImageForPlayer(name).texture.width);
 
