@@ -18,7 +18,8 @@ public class teamTests : testScene
 		run("click menu/buttonHistory");
 		Assert.Contains("screen: history", run("show"));
 		Assert.True(active("navBar/buttonBack"));
-		Assert.Contains("beanbag/?lang=", printed("click navBar/buttonBack"));
+		run("click navBar/buttonBack");
+		Assert.Contains("screen: menu", run("show"));
 	}
 
 	[Fact]

@@ -37,9 +37,9 @@ private GameObject m_arrowRed;
  
     public void goBack()
     {
-    if(backTarget == "info")
+    if(backTarget == "menu")
 	{
-		this.moveController ("info");
+		this.moveController ("menu");
 	}
     else if (backTarget == "team")
 	{
@@ -58,7 +58,7 @@ private GameObject m_arrowRed;
 	m_arrowBlue.SetActive (true);
 	m_arrowBlue.GetComponent<ParticleSystem> ().Emit (1);
 
-	iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0f, "time", 1.0f, "easetype", "easeInOutQuint", "onupdate", "flashArrowUpdate", "onupdatetarget", gameObject, "oncomplete", "deactivateArrows", "oncompletetarget", gameObject, "islocal", true));
+	iTween.ValueTo(gameObject, iTween.Hash("from", 1f, "to", 0f, "time", 1.0f, "easetype", "easeInOutQuint", "onupdate", "flashArrowUpdate", "onupdatetarget", gameObject, "oncomplete", "deactivateArrows", "oncompletetarget", gameObject, "islocal", true));
 	}
 	if (m_teamCanvOrg.teamToPlayRed != null)
 	{
@@ -66,7 +66,7 @@ private GameObject m_arrowRed;
 	m_arrowRed.SetActive (true);
 	m_arrowRed.GetComponent<ParticleSystem> ().Emit (1);
 
-	iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0f, "time", 1.0f, "easetype", "easeInOutQuint", "onupdate", "flashArrowUpdate", "onupdatetarget", gameObject, "oncomplete", "deactivateArrows", "oncompletetarget", gameObject, "islocal", true));
+	iTween.ValueTo(gameObject, iTween.Hash("from", 1f, "to", 0f, "time", 1.0f, "easetype", "easeInOutQuint", "onupdate", "flashArrowUpdate", "onupdatetarget", gameObject, "oncomplete", "deactivateArrows", "oncompletetarget", gameObject, "islocal", true));
 	}
     }
 
@@ -130,7 +130,7 @@ private GameObject m_arrowRed;
 	}
 	else if (target == "history")
 	{
-	backTarget = "info";
+	backTarget = "menu";
 	toggleNavButtons (m_buttonBack,null);
 	iTween.MoveTo(m_controller, iTween.Hash("position", new Vector3(20f, 0f, 0f), "time", time, "easetype", "easeInOutQuad", "oncomplete", "enableInput", "oncompletetarget", gameObject, "islocal", true));
 	}
