@@ -107,6 +107,7 @@ public class gameTests : testScene
 		toss("Red", "grid3", 4);
 		run("tap navBar/buttonAccept/accept");
 		string guid = find(m_red).name;
+		PlayerPrefs.SetString("game_bluebag1", "grid3");
 
 		restart();
 		Assert.True(interactable("menu/buttonContinue"));
@@ -116,5 +117,7 @@ public class gameTests : testScene
 		Assert.Equal("4 +0 12 +0", scores());
 		Assert.Equal("Ar Ruz", text("game/teamRed/teamNameText"));
 		Assert.Equal(4, bagsIn("bagsRed/gridNull"));
+		Assert.Equal(3, bagsIn("bagsBlue/gridNull"));
+		Assert.Equal(1, bagsIn("bagsBlue/grid3"));
 	}
 }

@@ -229,6 +229,7 @@ public class gameHandler : MonoBehaviour
 
 				foreach (Transform containerTransform in  GameObject.Find("bagsBlue").transform) {
 					foreach (Transform bagTransform in containerTransform) {
+						if (bagTransform.name != "bag" + i) continue; // only this saved bag
 						if (bagTransform.parent.name == bagStringBlue) {
 							bagTransform.gameObject.SetActive (true);
 						} else {
@@ -239,6 +240,7 @@ public class gameHandler : MonoBehaviour
 
 				foreach (Transform containerTransform in  GameObject.Find("bagsRed").transform) {
 					foreach (Transform bagTransform in containerTransform) {
+						if (bagTransform.name != "bag" + i) continue; // only this saved bag
 						if (bagTransform.parent.name == bagStringRed) {
 							bagTransform.gameObject.SetActive (true);
 						} else {
