@@ -54,12 +54,18 @@ public class gameTests : testScene
 	}
 
 	[Fact]
-	public void aBagDroppedOnTheOtherBoardGoesBack()
+	public void aBagDroppedOffItsOwnBoardGoesBack()
 	{
 		run("drag game/bagsBlue/gridNull game/bagsRed/grid3");
 		Assert.Equal(4, bagsIn("bagsBlue/gridNull"));
 		Assert.Equal(0, bagsIn("bagsRed/grid3"));
 		Assert.Equal("0 +0 0 +0", scores());
+
+		run("drag game/bagsBlue/gridNull game/scoreBlue");
+		run("drag game/bagsBlue/gridNull navBar/buttonAccept/accept");
+		Assert.Equal(4, bagsIn("bagsBlue/gridNull"));
+		run("drag game/bagsRed/gridNull game/bagsRed/grid1");
+		Assert.Equal("0 +0 0 +1", scores());
 	}
 
 	[Fact]

@@ -457,9 +457,10 @@ public class gameHandler : MonoBehaviour
 			if (Input.GetTouch (0).phase == TouchPhase.Ended) {
 				Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 				RaycastHit hit;
+				GameObject gridOb = null;
+				string gridObName = string.Empty;
 				if (Physics.Raycast (ray, out hit, 100)) {
-					GameObject gridOb = null;
-					string gridObName = hit.transform.name;
+					gridObName = hit.transform.name;
 
 					if (hit.transform.parent.name.Contains ("Blue")) {
 						gridOb = GameObject.Find ("bagsBlue");
@@ -468,25 +469,29 @@ public class gameHandler : MonoBehaviour
 					if (hit.transform.parent.name.Contains ("Red")) {
 						gridOb = GameObject.Find ("bagsRed");
 					}
-
-					if (gridOb != null) {
-						if (dragBlue && gridOb.name == "bagsBlue") {
-							depositBag (gridOb.transform.FindChild (gridObName).gameObject);
-						} else if (dragBlue && gridOb.name == "bagsRed") {
-							depositBag (GameObject.Find ("bagsBlue").transform.FindChild (bagBlueLastPos).gameObject);
-						} else if (dragRed && gridOb.name == "bagsRed") {
-							depositBag (gridOb.transform.FindChild (gridObName).gameObject);
-						} else if (dragRed && gridOb.name == "bagsBlue") {
-							depositBag (GameObject.Find ("bagsRed").transform.FindChild (bagRedLastPos).gameObject);
-						}
-					}
-
-					dragBlue = false;
-					bagBlue.GetComponent<Image> ().enabled = false;
-					dragRed = false;
-					bagRed.GetComponent<Image> ().enabled = false;
-					firstTouch = true;
 				}
+
+				if (gridOb != null) {
+					if (dragBlue && gridOb.name == "bagsBlue") {
+						depositBag (gridOb.transform.FindChild (gridObName).gameObject);
+					} else if (dragBlue && gridOb.name == "bagsRed") {
+						depositBag (GameObject.Find ("bagsBlue").transform.FindChild (bagBlueLastPos).gameObject);
+					} else if (dragRed && gridOb.name == "bagsRed") {
+						depositBag (gridOb.transform.FindChild (gridObName).gameObject);
+					} else if (dragRed && gridOb.name == "bagsBlue") {
+						depositBag (GameObject.Find ("bagsRed").transform.FindChild (bagRedLastPos).gameObject);
+					}
+				} else if (dragBlue) { // let go off the boards: the bag goes back where it was taken
+					depositBag (GameObject.Find ("bagsBlue").transform.FindChild (bagBlueLastPos).gameObject);
+				} else if (dragRed) {
+					depositBag (GameObject.Find ("bagsRed").transform.FindChild (bagRedLastPos).gameObject);
+				}
+
+				dragBlue = false;
+				bagBlue.GetComponent<Image> ().enabled = false;
+				dragRed = false;
+				bagRed.GetComponent<Image> ().enabled = false;
+				firstTouch = true;
 			}
 		}
 
