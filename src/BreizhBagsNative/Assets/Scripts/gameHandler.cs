@@ -471,18 +471,13 @@ public class gameHandler : MonoBehaviour
 					}
 				}
 
-				if (gridOb != null) {
-					if (dragBlue && gridOb.name == "bagsBlue") {
-						depositBag (gridOb.transform.FindChild (gridObName).gameObject);
-					} else if (dragBlue && gridOb.name == "bagsRed") {
-						depositBag (GameObject.Find ("bagsBlue").transform.FindChild (bagBlueLastPos).gameObject);
-					} else if (dragRed && gridOb.name == "bagsRed") {
-						depositBag (gridOb.transform.FindChild (gridObName).gameObject);
-					} else if (dragRed && gridOb.name == "bagsBlue") {
-						depositBag (GameObject.Find ("bagsRed").transform.FindChild (bagRedLastPos).gameObject);
-					}
-				} else if (dragBlue) { // let go off the boards: the bag goes back where it was taken
+				// a bag let go off its own side's board goes back where it was taken
+				if (dragBlue && gridOb != null && gridOb.name == "bagsBlue") {
+					depositBag (gridOb.transform.FindChild (gridObName).gameObject);
+				} else if (dragBlue) {
 					depositBag (GameObject.Find ("bagsBlue").transform.FindChild (bagBlueLastPos).gameObject);
+				} else if (dragRed && gridOb != null && gridOb.name == "bagsRed") {
+					depositBag (gridOb.transform.FindChild (gridObName).gameObject);
 				} else if (dragRed) {
 					depositBag (GameObject.Find ("bagsRed").transform.FindChild (bagRedLastPos).gameObject);
 				}
