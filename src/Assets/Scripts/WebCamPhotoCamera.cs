@@ -60,7 +60,7 @@ public class WebCamPhotoCamera : MonoBehaviour {
 		playerPic.transform.SetAsFirstSibling();
 		playerPic.transform.localScale = new Vector3(1,1,1);
 		playerPic.transform.GetChild(0).GetComponent<Image>().sprite = Sprite.Create(photo,rec,new Vector2(0.5f,0.5f),100);
-		playerPic.name = playerName.ToString();
+		playerPic.name = playerName;
 
 		Sprite playerPhoto = Sprite.Create(photo, rec, new Vector2(0,0));
 		if (m_teamCanvasOrganizer.teamToEdit.GetComponent<teamHandler>().targetPic == null)

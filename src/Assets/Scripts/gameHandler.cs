@@ -182,20 +182,20 @@ public class gameHandler : MonoBehaviour
 		foreach (Transform containerTransform in  GameObject.Find("bagsBlue").transform) {
 			foreach (Transform bagTransform in containerTransform) {
 				if (bagTransform.gameObject.activeInHierarchy) {
-					PlayerPrefs.SetString ("game_blue" + bagTransform.name.ToString (), bagTransform.parent.name.ToString ());
+					PlayerPrefs.SetString ("game_blue" + bagTransform.name, bagTransform.parent.name);
 				}
 			}
 		}
 		foreach (Transform containerTransform in  GameObject.Find("bagsRed").transform) {
 			foreach (Transform bagTransform in containerTransform) {
 				if (bagTransform.gameObject.activeInHierarchy) {
-					PlayerPrefs.SetString ("game_red" + bagTransform.name.ToString (), bagTransform.parent.name.ToString ());
+					PlayerPrefs.SetString ("game_red" + bagTransform.name, bagTransform.parent.name);
 				}
 			}
 		}
 
-		PlayerPrefs.SetString ("game_teamGUIDBlue", m_teamCanvasOrganizer.teamToPlayBlue.GetComponent<teamHandler> ().m_bbteam.GUID.ToString ());
-		PlayerPrefs.SetString ("game_teamGUIDRed", m_teamCanvasOrganizer.teamToPlayRed.GetComponent<teamHandler> ().m_bbteam.GUID.ToString ());
+		PlayerPrefs.SetString ("game_teamGUIDBlue", m_teamCanvasOrganizer.teamToPlayBlue.GetComponent<teamHandler> ().m_bbteam.GUID);
+		PlayerPrefs.SetString ("game_teamGUIDRed", m_teamCanvasOrganizer.teamToPlayRed.GetComponent<teamHandler> ().m_bbteam.GUID);
 
 		if (gameEnded) {
 			PlayerPrefs.SetString ("game_gameover", "true");

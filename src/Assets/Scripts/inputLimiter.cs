@@ -1,16 +1,13 @@
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 public class inputLimiter : MonoBehaviour
 {
-    public inputLimiter()
-    {
-    }
-
     public void toggleInput(bool value)
     {
         if (value)
-            (GetComponent<UnityEngine.EventSystems.EventSystem>() as UnityEngine.EventSystems.EventSystem).enabled = true;
+            GetComponent<EventSystem>().enabled = true;
         else
-            (GetComponent<UnityEngine.EventSystems.EventSystem>() as UnityEngine.EventSystems.EventSystem).enabled = false;
+            GetComponent<EventSystem>().enabled = false;
     }
 }

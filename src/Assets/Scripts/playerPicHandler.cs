@@ -22,7 +22,7 @@ public teamCanvasOrganizer m_teamCanvasOrganizer;
 	bbTeamManager.instance.addTeam(selectedTeam);
 	}
 	
-	m_teamCanvasOrganizer.selectedPhoto((gameObject.transform.GetChild(0) as Transform).GetComponent<Image>().sprite, name);
+	m_teamCanvasOrganizer.selectedPhoto(gameObject.transform.GetChild(0).GetComponent<Image>().sprite, name);
 	m_teamCanvasOrganizer.closePhotoStuff();
     }
 

@@ -41,7 +41,7 @@ public class teamHandler : MonoBehaviour {
 		{
 			if(!b_pic1234[i].activeInHierarchy)
 			{
-				string currentName = players[i].ToString();
+				string currentName = players[i];
 
 				b_pic1234[i].transform.GetChild(0).GetComponent<Image>().sprite = m_FM.getImageForPlayer(currentName);
 				b_pic1234[i].name = currentName;
@@ -244,7 +244,7 @@ public class teamHandler : MonoBehaviour {
 		}
 
 		//2. remove the team
-		bbTeamManager.instance.deleteTeam((bbteam)bbTeamManager.instance.getTeamByGuid(m_bbteam.GUID));
+		bbTeamManager.instance.deleteTeam(bbTeamManager.instance.getTeamByGuid(m_bbteam.GUID));
 
 		//3. close the panel
 		Destroy(gameObject);

@@ -13,7 +13,7 @@ public class updateInputFieldText : MonoBehaviour {
 	public void saveTextToTeamID(string name)
 	{
 		// 1. get my team
-		bbteam tmpTeam = ((teamHandler)transform.parent.GetComponent<teamHandler>()).m_bbteam;
+		bbteam tmpTeam = transform.parent.GetComponent<teamHandler>().m_bbteam;
 
 		// 2. set name
 		tmpTeam.teamName = name;
