@@ -19,6 +19,8 @@ public class teamHandler : MonoBehaviour {
 	public GameObject m_selectRed;
 	public bbteam m_bbteam;
 
+	const int MAX_PLAYER_COUNT = 4;
+
 	void Start () {
 		m_webcam = FindObjectOfType(typeof(WebCamPhotoCamera)) as WebCamPhotoCamera;
 		m_navHandler = FindObjectOfType(typeof(navigationHandler)) as navigationHandler;
@@ -50,7 +52,7 @@ public class teamHandler : MonoBehaviour {
 			}
 		}
 
-		if(pCount == 4)
+		if(pCount == MAX_PLAYER_COUNT)
 		{
 			b_picAdd.SetActive(false);
 		}
@@ -69,8 +71,6 @@ public class teamHandler : MonoBehaviour {
 
 	void doRemovePicFromTeam()
 	{
-		const int MAX_PLAYER_COUNT = 4;
-		
 		GameObject.Find("EventSystem").GetComponent<inputLimiter>().toggleInput(true);
 		
 		targetPic.GetComponent<Button>().interactable = true;
@@ -133,7 +133,7 @@ public class teamHandler : MonoBehaviour {
 	{
 		if(targetPic == null)
 		{
-			for(int i = 0; i < 4; i++)
+			for(int i = 0; i < MAX_PLAYER_COUNT; i++)
 			{
 				// find first empty man 1-4
 				if(!b_pic1234[i].activeInHierarchy)
@@ -166,7 +166,7 @@ public class teamHandler : MonoBehaviour {
 		
 
 		int cnt = 0;
-		for(int i=0;i<4;i++)
+		for(int i=0;i<MAX_PLAYER_COUNT;i++)
 		{
 			if(b_pic1234[i].activeInHierarchy)
 			{
@@ -174,7 +174,7 @@ public class teamHandler : MonoBehaviour {
 			}
 		}
 
-		if(cnt == 4)
+		if(cnt == MAX_PLAYER_COUNT)
 		{
 			b_picAdd.SetActive(false);
 		}
