@@ -50,7 +50,7 @@ public static class commandShell
 		if (verb == "show") return show();
 		else if (verb == "click") result = use<Button>(target, b => b.interactable, b => b.onClick.Invoke());
 		else if (verb == "hold") result = use<longPressTrigger>(target, l => true, l => l.onLongPress.Invoke());
-		else if (verb == "type" && words.Length == 3) result = use<InputField>(target, f => true, f => { f.text = words[2]; f.onEndEdit.Invoke(); });
+		else if (verb == "type" && words.Length > 1) result = use<InputField>(target, f => true, f => { f.text = words.Length == 3 ? words[2] : ""; f.onEndEdit.Invoke(); });
 		else if (verb == "tap" || verb == "drag" && words.Length == 3)
 		{
 			GameObject to = verb == "tap" ? target : find(words[2]);
