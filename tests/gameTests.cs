@@ -126,4 +126,18 @@ public class gameTests : testScene
 		Assert.Equal(3, bagsIn("bagsBlue/gridNull"));
 		Assert.Equal(1, bagsIn("bagsBlue/grid3"));
 	}
+
+	[Fact]
+	public void aTeamWithItsNameClearedPlaysAsNoNameInANewAndAContinuedGame()
+	{
+		run("click navBar/buttonMenu");
+		run("click menu/buttonNewGame");
+		run("type " + m_blue + "/InputField");
+		run("click navBar/buttonPlay");
+		Assert.Equal("No name", text("game/teamBlue/teamNameText"));
+
+		restart();
+		run("click menu/buttonContinue");
+		Assert.Equal("No name", text("game/teamBlue/teamNameText"));
+	}
 }

@@ -137,12 +137,12 @@ public class gameHandler : MonoBehaviour
 		}
 
 		// set team names
-		if(m_teamCanvasOrganizer.teamToPlayBlue.transform.FindChild("InputField").GetComponent<InputField> ().text != null)
+		if(!string.IsNullOrEmpty(m_teamCanvasOrganizer.teamToPlayBlue.transform.FindChild("InputField").GetComponent<InputField> ().text))
 			m_teamBlue.transform.FindChild ("teamNameText").GetComponent<Text> ().text = m_teamCanvasOrganizer.teamToPlayBlue.transform.FindChild("InputField").FindChild("Text").GetComponent<Text>().text;
 		else
 			m_teamBlue.transform.FindChild ("teamNameText").GetComponent<Text> ().text = m_ll.getText("TEAM_NONAME",string.Empty);
 
-		if(m_teamCanvasOrganizer.teamToPlayRed.transform.FindChild("InputField").GetComponent<InputField> ().text != null)
+		if(!string.IsNullOrEmpty(m_teamCanvasOrganizer.teamToPlayRed.transform.FindChild("InputField").GetComponent<InputField> ().text))
 			m_teamRed.transform.FindChild ("teamNameText").GetComponent<Text> ().text = m_teamCanvasOrganizer.teamToPlayRed.transform.FindChild("InputField").FindChild("Text").GetComponent<Text>().text;
 		else
 			m_teamRed.transform.FindChild ("teamNameText").GetComponent<Text> ().text = m_ll.getText("TEAM_NONAME",string.Empty);
@@ -268,12 +268,12 @@ public class gameHandler : MonoBehaviour
 				return;
 			}
 			// set team names
-			if (m_teamCanvasOrganizer.teamToPlayBlue.transform.FindChild ("InputField").GetComponent<InputField> ().text != null)
+			if (!string.IsNullOrEmpty (m_teamCanvasOrganizer.teamToPlayBlue.transform.FindChild ("InputField").GetComponent<InputField> ().text))
 				m_teamBlue.transform.FindChild ("teamNameText").GetComponent<Text> ().text = m_teamCanvasOrganizer.teamToPlayBlue.GetComponent<teamHandler> ().m_bbteam.teamName;
 			else
 				m_teamBlue.transform.FindChild ("teamNameText").GetComponent<Text> ().text = m_ll.getText ("TEAM_NONAME", string.Empty);
 
-			if (m_teamCanvasOrganizer.teamToPlayRed.transform.FindChild ("InputField").GetComponent<InputField> ().text != null)
+			if (!string.IsNullOrEmpty (m_teamCanvasOrganizer.teamToPlayRed.transform.FindChild ("InputField").GetComponent<InputField> ().text))
 				m_teamRed.transform.FindChild ("teamNameText").GetComponent<Text> ().text = m_teamCanvasOrganizer.teamToPlayRed.GetComponent<teamHandler> ().m_bbteam.teamName;
 			else
 				m_teamRed.transform.FindChild ("teamNameText").GetComponent<Text> ().text = m_ll.getText ("TEAM_NONAME", string.Empty);
